@@ -77,7 +77,7 @@ namespace TORTAVIA.NetView.LocalDBService
                 Directory.CreateDirectory(directory);
             }
             // FileMode.Create truncates any file already at this path.
-            FileStream fs = new FileStream(fileName, FileMode.Create);
+            using FileStream fs = new FileStream(fileName, FileMode.Create);
             fs.Write(fileBytes, 0, fileBytes.Length);
             fs.Flush();
             fs.Close();

@@ -15,6 +15,7 @@ namespace TORTAVIA.NetView.LocalDBService
         /// </summary>
         public void Connect(string fileName)
         {
+            this.CloseConnect();
             this.file = fileName;
             BasicDBService.InitDataBase(fileName);
             string password = BasicDBService.GetString("DBPassword");            
@@ -126,7 +127,7 @@ namespace TORTAVIA.NetView.LocalDBService
         {
             OleDbCommand command = new OleDbCommand(cmdText, this.connection);
             Console.WriteLine("执行的SQL语句：" + cmdText);
-            OleDbDataReader reader = command.ExecuteReader(System.Data.CommandBehavior.SingleResult);
+            using OleDbDataReader reader = command.ExecuteReader(System.Data.CommandBehavior.SingleResult);
 
             // No rows gives null, not an empty table, so callers must check for null.
             if (reader.HasRows)

@@ -91,7 +91,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public class OleDbDataReader
+    public class OleDbDataReader : IDisposable
     {
         private readonly SqliteDataReader inner;
 
@@ -128,6 +128,11 @@ namespace System.Data.OleDb
         public void Close()
         {
             inner.Close();
+        }
+
+        public void Dispose()
+        {
+            inner.Dispose();
         }
     }
 }
