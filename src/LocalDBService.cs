@@ -69,9 +69,9 @@ namespace TORTAVIA.NetView.LocalDBService
                 Console.WriteLine("执行的SQL语句：" + cmdText);
                 LoggingService.Debug("Exec SQL:"+cmdText);
 
-                int colsAffected = command.ExecuteNonQuery();
+                int rowsAffected = command.ExecuteNonQuery();
                 tran.Commit();
-                return colsAffected;
+                return rowsAffected;
             }
             catch (Exception)
             {
@@ -95,16 +95,16 @@ namespace TORTAVIA.NetView.LocalDBService
             OleDbTransaction tran = this.connection.BeginTransaction();
             try
             {
-                int colsAffect = 0;
+                int rowsAffected = 0;
                 foreach (string cmdText in cmdArr)
                 {
                     OleDbCommand command = new OleDbCommand(cmdText, this.connection, tran);
                     Console.WriteLine("执行的SQL语句：" + cmdText);
-                    colsAffect += command.ExecuteNonQuery();
+                    rowsAffected += command.ExecuteNonQuery();
                 }
                 
                 tran.Commit();
-                return colsAffect;
+                return rowsAffected;
             }
             catch (Exception)
             {
